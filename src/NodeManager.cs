@@ -1104,9 +1104,7 @@ public class NodeManager : MonoBehaviour {
         // If we want a star...
         if (star)
         {
-            // Unlike the other overlays, the star is created with the tile's rotation, so it is
-            // only upright after SelectSprite next resets it.
-            GameObject starObj = (GameObject)Instantiate(parentSystem.starOverlay, transform.position, transform.rotation);
+            GameObject starObj = (GameObject)Instantiate(parentSystem.starOverlay, transform.position, Quaternion.Euler(new Vector3(0f, 0f, 0f)));
             starObj.transform.parent = transform;
             starOverlay = starObj;
         }
