@@ -53,7 +53,7 @@ public class GridTests : Play
 		tile.Locked = true;
 		tile.Star = true;
 		tile.AnimalOverlay = true;
-		Assert.Equal(new[] { "desert(Clone)", "lock(Clone)", "star(Clone)", "cow(Clone)" }, Children(tile));
+		Assert.Equal(new[] { "cow(Clone)", "desert(Clone)", "lock(Clone)", "star(Clone)" }, Children(tile));
 		Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(0, tile.transform.GetChild(i).rotation.eulerAngles.z, 3));
 
 		tile.StartNode = true;
@@ -65,12 +65,12 @@ public class GridTests : Play
 		Assert.Contains("start(Clone)", Children(tile));
 		tile.EndNode = true;
 		Assert.False(tile.StartNode);
-		Assert.Equal(new[] { "desert(Clone)", "lock(Clone)", "star(Clone)", "cow(Clone)", "end(Clone)" }, Children(tile));
+		Assert.Equal(new[] { "cow(Clone)", "desert(Clone)", "end(Clone)", "lock(Clone)", "star(Clone)" }, Children(tile));
 
 		tile.Star = false;
-		Object.DestroyImmediate(tile.transform.GetChild(3).gameObject);
+		Object.DestroyImmediate(tile.transform.GetChild(2).gameObject);	// the cow
 		tile.ApplyEditorChanges();
 		tile.ApplyEditorChanges();
-		Assert.Equal(new[] { "lock(Clone)", "end(Clone)", "cow(Clone)", "desert(Clone)" }, Children(tile));
+		Assert.Equal(new[] { "cow(Clone)", "desert(Clone)", "end(Clone)", "lock(Clone)" }, Children(tile));
 	}
 }

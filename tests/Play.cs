@@ -40,7 +40,7 @@ public abstract class Play
 	protected static T Find<T>() where T : Component { return Object.FindObjectsOfType<T>().FirstOrDefault(); }
 	protected static NodeManager Tile(int x, int y) { return Grid.nodes[Grid.GridWidth * y + x].GetComponent<NodeManager>(); }
 	protected static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
-	protected static string[] Children(Component c) { return Enumerable.Range(0, c.transform.childCount).Select(i => c.transform.GetChild(i).gameObject.name).ToArray(); }
+	protected static string[] Children(Component c) { return Enumerable.Range(0, c.transform.childCount).Select(i => c.transform.GetChild(i).gameObject.name).OrderBy(n => n).ToArray(); }
 	protected int Count(string report) { return console.ToString().Split('\n').Count(l => l.Trim() == report); }
 
 	// A left (0) or right (1) click on a tile, as the host delivers it.
