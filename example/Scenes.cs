@@ -16,7 +16,9 @@ public static class Scenes
 		reset.totalScore = Label("Total Score", "0", null);
 		reset.totalStars = Label("Total Stars", "0", null);
 		reset.gameObject.AddComponent<LevelLoader>().Reset = true;
-		new GameObject("Totals").AddComponent<MenuTotalScore>().levelamount = 1;
+		MenuTotalScore totals = new GameObject("Totals").AddComponent<MenuTotalScore>();
+		totals.levelamount = 1;
+		totals.shownTotals = reset;
 		new GameObject("Title").AddComponent<SetLabelToSceneName>().sceneName = Label("Scene Name", "", null);
 		new GameObject("Exit").AddComponent<ExitGame>();
 		GameObject musicNode = new GameObject("Music Node") { tag = "MusicNode" };
