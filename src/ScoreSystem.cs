@@ -77,9 +77,9 @@ public class ScoreSystem : MonoBehaviour {
 
 	void CalcutateFinalScore() {
 
-		// The guard subtracts 1 per second but the score subtracts 100, so it can go negative;
-		// with startScore 5000 at 60 s, 5000 - 6000 + 2 stars*1000 = 1000.
-		if(startScore - (int)(1.0f * currTime) > 0) {
+		// The time part, 100 a second off startScore, counts only while it stays above zero;
+		// past that the run scores its stars alone.
+		if(startScore - (int)(100.0f * currTime) > 0) {
 			localScore = startScore - (int)(100.0f * currTime) + stars * 1000;
 		} else {
 			localScore = stars * 1000;
