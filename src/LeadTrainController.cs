@@ -135,6 +135,10 @@ public class LeadTrainController : TrainController {
 			}
 		}
 	}
+	// Method to clear the cows within whistleRange tiles of the tile the train is on
+	public void ClearCows () {
+		parentSystem.ClearCows(currentNode, whistleRange);
+	}
 	// Method to notify the train that it can move along the tracks
 	public void SetReadyToGo (bool playSound = true) {
 		// Guard so the start sound and the car updates happen only once.

@@ -26,8 +26,10 @@ public class TrainWhistle : MonoBehaviour {
 		{
 			timeSinceWhistle = 0;
 			// Each accepted whistle also calls SetReadyToGo(false) on the lead train's
-			// LeadTrainController.
-			GameObject.FindGameObjectWithTag("LeadTrain").GetComponent<LeadTrainController>().SetReadyToGo(false);
+			// LeadTrainController and clears the cows within its whistleRange.
+			LeadTrainController leadTrain = GameObject.FindGameObjectWithTag("LeadTrain").GetComponent<LeadTrainController>();
+			leadTrain.SetReadyToGo(false);
+			leadTrain.ClearCows();
 			AudioSource.PlayClipAtPoint(whistlesound, Vector3.zero);
 		}
 	}
