@@ -35,6 +35,13 @@ public abstract class Play
 		for (int i = 0; i < Math.Round(seconds / Step); i++) Engine.Step(Step);
 	}
 
+	// Steps until done, for at most 20 seconds.
+	protected static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++) Engine.Step(Step);
+		Assert.True(done());
+	}
+
 	protected static GridSystem Grid { get { return Find<GridSystem>(); } }
 	protected static LeadTrainController Lead { get { return Find<LeadTrainController>(); } }
 	protected static T Find<T>() where T : Component { return Object.FindObjectsOfType<T>().FirstOrDefault(); }
