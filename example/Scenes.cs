@@ -76,7 +76,7 @@ public static class Scenes
 		lead.timeBeforeStart = 0.5f;
 		lead.maxAdditionalTrainCars = 1;
 		lead.distanceBetweenCars = 1;
-		lead.trainCarPrefab = Train<TrainController>(Prefab("Car"), "Train").gameObject;
+		lead.trainCarPrefab = Train<TrainController>(Engine.CreatePrefab("Car"), "Train").gameObject;
 		lead.trainStartSound = new AudioClip { name = "train start" };
 		lead.trainCrashSound = new AudioClip { name = "train crash" };
 		lead.starPickupSound = new AudioClip { name = "star pickup" };
