@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object other) { return other is Vector3 v && this == v; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
-		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
 	}
 
 	public struct Quaternion
