@@ -66,6 +66,7 @@ public static class Program
 		GridSystem grid = Object.FindObjectsOfType<GridSystem>().FirstOrDefault();
 		if (grid == null) return;
 		TrainController[] trains = Object.FindObjectsOfType<TrainController>();
+		Console.WriteLine("  cars behind the train: " + GameObject.FindGameObjectsWithTag("Train").Length);
 		for (int y = 0; y < grid.GridHeight; y++) {
 			string row = "  ";
 			for (int x = 0; x < grid.GridWidth; x++) {
