@@ -2,7 +2,6 @@
 // attributes. The host sets isPlaying and isWebPlayer; PlayerPrefs live in a key=value file.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace UnityEngine
