@@ -43,8 +43,7 @@ public static class Program
 		if ((words[0] == "left" || words[0] == "right") && words.Length == 3 && grid != null && int.TryParse(words[1], out x)
 			&& int.TryParse(words[2], out y) && x >= 0 && x < grid.GridWidth && y >= 0 && y < grid.GridHeight) {
 			Engine.Press(words[0] == "left" ? 0 : 1, grid.nodes[grid.GridWidth * y + x]);
-		} else if (words[0] == "click" && GameObject.Find(rest) != null) {
-			GameObject button = GameObject.Find(rest);
+		} else if (words[0] == "click" && GameObject.Find(rest) is GameObject button) {
 			// The music button's NGUI event calls ToggleMusic; the other buttons get OnClick.
 			button.SendMessage(button.GetComponent<StartStopSound>() != null ? "ToggleMusic" : "OnClick");
 		} else if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) {

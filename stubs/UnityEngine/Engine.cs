@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> destroyAtEndOfFrame = new List<GameObject>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
-		static List<(BoxCollider2D, BoxCollider2D)> touching = new List<(BoxCollider2D, BoxCollider2D)>();
+		static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 		internal static int pressedButton = -1;
 		static GameObject pressedOn;
 
@@ -51,7 +51,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in Running().ToList()) Call(b, "FixedUpdate");
 				Triggers();
 			}
-			if (pressedOn != null && pressedOn.InScene && pressedOn.ActiveInHierarchy) {
+			if (pressedOn != null && pressedOn.Live) {
 				pressedOn.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
 			}
 			foreach (MonoBehaviour b in Running().ToList()) Call(b, "Update");
@@ -63,7 +63,7 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects()
 		{
-			return objects.Where(g => g.InScene && g.ActiveInHierarchy);
+			return objects.Where(g => g.Live);
 		}
 
 		// In edit mode only [ExecuteInEditMode] behaviours run.
@@ -75,7 +75,7 @@ namespace UnityEngine
 
 		static void Call(MonoBehaviour b, string methodName)
 		{
-			if (!b.destroyed && b.gameObject.InScene && b.gameObject.ActiveInHierarchy) Invoke(b, methodName, null, false);
+			if (b.gameObject.Live) Invoke(b, methodName, null, false);
 		}
 
 		// The most derived declaration wins, at any access level.
@@ -104,7 +104,7 @@ namespace UnityEngine
 
 		internal static void Send(GameObject target, string methodName, object value, bool hasValue, SendMessageOptions options)
 		{
-			if (!target.ActiveInHierarchy || target.destroyed) return;
+			if (!target.Live) return;
 			bool received = false;
 			foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList()) {
 				received |= Invoke(b, methodName, value, hasValue);
@@ -124,11 +124,10 @@ namespace UnityEngine
 					if (Touch(colliders[i], colliders[j])) now.Add((colliders[i], colliders[j]));
 				}
 			}
-			var before = new HashSet<(BoxCollider2D, BoxCollider2D)>(touching);
-			var after = new HashSet<(BoxCollider2D, BoxCollider2D)>(now);
-			touching = now;
+			var before = touching;
+			touching = new HashSet<(BoxCollider2D, BoxCollider2D)>(now);
 			foreach (var (a, b) in now.Where(p => !before.Contains(p))) Trigger("OnTriggerEnter2D", a, b);
-			foreach (var (a, b) in before.Where(p => !after.Contains(p) && p.Item1 != null && p.Item2 != null)) Trigger("OnTriggerExit2D", a, b);
+			foreach (var (a, b) in before.Where(p => !touching.Contains(p) && p.Item1 != null && p.Item2 != null)) Trigger("OnTriggerExit2D", a, b);
 		}
 
 		static void Trigger(string message, BoxCollider2D a, BoxCollider2D b)

@@ -63,8 +63,16 @@ namespace UnityEngine
 			Engine.objects.Add(this);
 		}
 
-		internal bool InScene { get { Transform t = transform; while (t.parentTransform != null) t = t.parentTransform; return !destroyed && !t.gameObject.prefab; } }
-		internal bool ActiveInHierarchy { get { return activeSelf && (transform.parentTransform == null || transform.parentTransform.gameObject.ActiveInHierarchy); } }
+		// In the running scene (not destroyed, not in a prefab) and active with all its parents.
+		internal bool Live {
+			get {
+				GameObject g = this;
+				for (; g.transform.parentTransform != null; g = g.transform.parentTransform.gameObject) {
+					if (!g.activeSelf) return false;
+				}
+				return !destroyed && g.activeSelf && !g.prefab;
+			}
+		}
 
 		internal Component Attach(Component c) { c.owner = this; components.Add(c); return c; }
 
