@@ -72,7 +72,6 @@ public static class Scenes
 		LeadTrainController lead = Train<LeadTrainController>(new GameObject("Lead Train"), "LeadTrain");
 		lead.parentSystem = grid;
 		lead.Dir = TrainController.TrainDir.East;
-		lead.transform.rotation = Quaternion.Euler(0, 0, 270);	// the scene holds the train facing its Dir
 		lead.timeBeforeStart = 0.5f;
 		lead.maxAdditionalTrainCars = 1;
 		lead.distanceBetweenCars = 1;

@@ -22,7 +22,6 @@ public class LeadTrainController : TrainController {
 
 	// Use this for initialization
 	new void Start () {
-		base.Start();	// Call the parent class start, for some good ol initialization
 		switch (Dir) {										// Set the rotation of the train, according to it's direction
 		case TrainDir.North:
 			transform.rotation = Quaternion.Euler(new Vector3(0,0,0));
@@ -37,6 +36,7 @@ public class LeadTrainController : TrainController {
 			transform.rotation = Quaternion.Euler(new Vector3(0,0,90));
 			break;
 		}
+		base.Start();	// Call the parent class start, for some good ol initialization
 		// Each car starts later by the time the train needs to cover distanceBetweenCars at 2
 		// units per timeToTraverseNode, multiplied by its place in line.
 		for (int i = 0; i < maxAdditionalTrainCars; i++) {
