@@ -1176,17 +1176,16 @@ public class NodeManager : MonoBehaviour {
         // Prevent there from being more than one start node in the grid system.
         if ((startNode && startNodeOverlay == null) || (!startNode && startNodeOverlay != null))
         {
-            // Start and end are exclusive here, and HasStartNode(this) is passed this node so
-            // another start node in the grid blocks it. When blocked the flag is cleared rather
-            // than the overlay made.
-            if (!parentSystem.HasStartNode(this) && !endNode)
+            // A cleared flag always removes the overlay. HasStartNode(this) is passed this node so
+            // another start node in the grid blocks a new one; when blocked the flag is cleared
+            // rather than the overlay made. Start and end are exclusive, and start takes precedence.
+            if (!startNode || !parentSystem.HasStartNode(this))
             {
+                if (startNode) { endNode = false; }
                 ToggleStartNodeOverlay();
             }
             else
             {
-                // Only the flag is reset; if an old overlay remained, it is left for the next call
-                // to remove.
                 startNode = false;
             }
         }
@@ -1197,7 +1196,7 @@ public class NodeManager : MonoBehaviour {
         {
             // The start node check above runs first, so a node flagged both start and end keeps
             // the start role when no other start exists.
-            if (!parentSystem.HasEndNode(this) && !startNode)
+            if (!endNode || (!parentSystem.HasEndNode(this) && !startNode))
             {
                 ToggleEndNodeOverlay();
             }
