@@ -254,16 +254,16 @@ public class GridSystem : MonoBehaviour {
 		if (gridCamera != null) {
 			// Centers the camera on the grid, assuming each tile is 2 units wide: a 5x4 grid puts
 			// it at (+4, -3).
-			gridCamera.transform.position = new Vector3(transform.position.x + (float)gridWidth - 1, transform.position.y -(float)gridHeight + 1, -10);
-			float x = (float)gridWidth * 2;
+			gridCamera.transform.position = new Vector3(transform.position.x + gridWidth - 1, transform.position.y -gridHeight + 1, -10);
+			float x = gridWidth * 2;
 			// Fits the width first: a grid 10 wide is 20 units, and at aspect 2 that needs a half
 			// height of 5.
 			float proposedHeight = x / gridCamera.aspect;	// Find the height we need
 			float convertedHalfHeight = proposedHeight/2;
 			// If the fit-to-width half height is smaller than gridHeight, gridHeight is used
 			// instead so every row stays in view.
-			if (convertedHalfHeight < (float)gridHeight) {	// Check if the height we need is greater than the actual height amount
-				gridCamera.orthographicSize = (float)gridHeight;	// Zoom into the actual height amount
+			if (convertedHalfHeight < gridHeight) {	// Check if the height we need is greater than the actual height amount
+				gridCamera.orthographicSize = gridHeight;	// Zoom into the actual height amount
 			} else {
 				gridCamera.orthographicSize = convertedHalfHeight;
 			}

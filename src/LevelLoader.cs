@@ -11,7 +11,7 @@ public class LevelLoader : MonoBehaviour {
 		if (nextLevel) {																			// Check if that next level check was clicked
 			// Assumes scene names like "Level 7", where the number starts after 5 characters, so
 			// this loads "Level 8".
-			levelName = "Level " + (int.Parse(Application.loadedLevelName.ToString().Substring(5))+1).ToString();	// Replace the level name with the current loaded scene level attribute, +1
+			levelName = "Level " + (int.Parse(Application.loadedLevelName.Substring(5))+1).ToString();	// Replace the level name with the current loaded scene level attribute, +1
 		}
 		// Reaching the level after the last one goes to the credits scene.
 		if (levelName == "Level " + creditsLevel.ToString()) {

@@ -45,9 +45,9 @@ public class ScoreSystem : MonoBehaviour {
 		if(isRunning) {
 			currTime += Time.deltaTime;
 			// Integer minutes and seconds, zero-padded; 75.4 s shows as "01-15".
-			string minutes = ((int)((float)currTime / (float)60)).ToString();
+			string minutes = ((int)(currTime / 60)).ToString();
 			if(minutes.Length == 1) minutes = "0" + minutes;
-			string seconds = ((int)((float)currTime % (float)60)).ToString();
+			string seconds = ((int)(currTime % 60)).ToString();
 			if(seconds.Length == 1) seconds = "0" + seconds;
 
 			timer.text = minutes + "-" + seconds;
