@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J1 and J2: the grid and its tiles, set up in edit mode as in the editor.
+// The grid and its tiles, set up in edit mode as in the editor.
 public class GridTests : Play
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using Dir = GridSystem.TrackDir;
 
-// J3 to J10: a level played as the example plays it.
+// A level played as the example plays it.
 public class LevelTests : Play
 {
 	[Fact]

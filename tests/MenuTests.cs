@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J11 to J18: the menu, the buttons and the parts beside the level.
+// The menu, the buttons and the parts beside the level.
 public class MenuTests : Play
 {
 	[Fact]

@@ -4,7 +4,7 @@ using Dir = GridSystem.TrackDir;
 using Heading = TrainController.TrainDir;
 using State = TrainController.TrainState;
 
-// The rules that the jobs rest on: track, turning, the train's run and the score.
+// The rules that the game rests on: track, turning, the train's run and the score.
 public class RuleTests : Play
 {
 	[Theory]
